@@ -188,7 +188,7 @@ public class Player : MonoBehaviour
             List<GridPoint> cycleNodes = new List<GridPoint>();
             
             //This handles the case of independent cycles
-            foreach (StronglyConnectedComponent<int> cycle in detected)
+            foreach (StronglyConnectedComponent<int> cycle in cycles)
             { 
                 int minX = width+1;
                 int maxX = -1;
@@ -205,7 +205,7 @@ public class Player : MonoBehaviour
                     {
                         minX = col;
                     }
-                    else if (col > maxX) 
+                    if (col > maxX) 
                     {
                         maxX = col;
                     }
@@ -213,7 +213,7 @@ public class Player : MonoBehaviour
                     {
                         minY = row;
                     }
-                    else if (row > maxY) 
+                    if (row > maxY) 
                     {
                         maxY = row;
                     }
@@ -243,23 +243,15 @@ public class Player : MonoBehaviour
                             if (!currPoint.Calm)
                             {
                                 currPoint.setCalm(true);
-                                int idx = currPoint.nodeID;
-                                // nodeID is used as row * width + column: nodeID-1 is the spring
-                                // of the point to the left, nodeID-width the one below, and the i
-                                // > 0 and j > 0 guards keep these indices from going negative.
-                                gridSprings[idx].setStiffness(0.25f);
-                                gridSprings[idx].setDamping(0.25f);
-                                if (i > 0)
+                                // The springs that Grid built at this point: its anchor, if any,
+                                // and its links to the points to the left and below.
+                                foreach (GridSpring spring in gridSprings)
                                 {
-                                    idx = currPoint.nodeID-1;
-                                    gridSprings[idx].setStiffness(0.25f);
-                                    gridSprings[idx].setDamping(0.25f);
-                                }
-                                if (j > 0)
-                                {
-                                    idx = currPoint.nodeID-width;
-                                    gridSprings[idx].setStiffness(0.25f);
-                                    gridSprings[idx].setDamping(0.25f);
+                                    if (spring.x == i && spring.y == j)
+                                    {
+                                        spring.setStiffness(0.25f);
+                                        spring.setDamping(0.25f);
+                                    }
                                 }
                             }
                         }
@@ -269,20 +261,13 @@ public class Player : MonoBehaviour
                             {
                                 currPoint.setCalm(true);
                                 // Same softening as for points on the loop.
-                                int idx = currPoint.nodeID;
-                                gridSprings[idx].setStiffness(0.25f);
-                                gridSprings[idx].setDamping(0.25f);
-                                if (i > 0)
+                                foreach (GridSpring spring in gridSprings)
                                 {
-                                    idx = currPoint.nodeID-1;
-                                    gridSprings[idx].setStiffness(0.25f);
-                                    gridSprings[idx].setDamping(0.25f);
-                                }
-                                if (j > 0)
-                                {
-                                    idx = currPoint.nodeID-width;
-                                    gridSprings[idx].setStiffness(0.25f);
-                                    gridSprings[idx].setDamping(0.25f);
+                                    if (spring.x == i && spring.y == j)
+                                    {
+                                        spring.setStiffness(0.25f);
+                                        spring.setDamping(0.25f);
+                                    }
                                 }
                             }
                         }
