@@ -66,7 +66,6 @@ namespace UnityEngine
 		public static void Begin(int mode)
 		{
 			GL.mode = mode;
-			pending.Clear();
 		}
 
 		public static void Color(Color colour)
