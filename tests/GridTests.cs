@@ -69,7 +69,7 @@ public class GridTests
 	{
 		Settle();
 		Vector2 cursor = new Vector2(50, 50);
-		Input.mousePosition = new Vector3(50, 50, 0);
+		Input.mousePosition = cursor;
 		Input.mouseButtons.Add(0);
 		Engine.Frame();
 		GridPoint[,] points = grid.getPoints();
@@ -84,7 +84,7 @@ public class GridTests
 	{
 		Settle();
 		Vector2 cursor = new Vector2(400, 300);
-		Input.mousePosition = new Vector3(400, 300, 0);
+		Input.mousePosition = cursor;
 		Input.mouseButtons.Add(1);
 		Engine.Frame();
 		GridPoint[,] points = grid.getPoints();
