@@ -35,6 +35,7 @@ public class ExampleClass : MonoBehaviour {
  if (drawline)
  {
  GL.PushMatrix();
+ mat.SetPass(0);
 
 // After LoadOrtho, 0 to 1 spans the screen, so the end vertex is divided by screen size too.
 GL.LoadOrtho();

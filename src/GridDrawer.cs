@@ -29,6 +29,12 @@ public class GridDrawer : MonoBehaviour
 		grid = GameObject.Find("Grid").GetComponent<Grid>();
 	}
 	
+	// The material and shader are hidden and never saved, so nothing but this frees them.
+	void OnDestroy() {
+		DestroyImmediate(lineMaterial.shader);
+		DestroyImmediate(lineMaterial);
+	}
+	
 	void DrawLineSegment(Vector2 p1, Vector2 p2, Color colour, int thickness)
 	{
 		if (lineMaterial==null) return;

@@ -218,9 +218,47 @@ public class Player : MonoBehaviour
                         maxY = row;
                     }
                     
-                    // cycleNodes is both the membership list and the polygon handed to
-                    // IsPointInPolygon4, in the component's stack-pop order.
+                    // cycleNodes is the membership list, in the component's stack-pop order.
                     cycleNodes.Add(currPoint);
+                }
+
+                // IsPointInPolygon4 needs the points in order around the loop, and the stack-pop
+                // order is that only for one simple loop, not for loops that share points. So the
+                // component's outer edge is walked: from its lowest, leftmost point, at each point
+                // the rightmost turn that an edge of the component allows, until the first step
+                // would be taken again.
+                List<GridPoint> boundary = new List<GridPoint>();
+                int[] stepX = { 1, 0, -1, 0 };
+                int[] stepY = { 0, 1, 0, -1 };
+                int start = cycle.Where(v => grid.getRow(v.Value) == minY).Min(v => v.Value);
+                int at = start;
+                // As if it had come up into start, so the first try is right, then up.
+                int heading = 1;
+                int firstHeading = -1;
+                while (true)
+                {
+                    int turn;
+                    GridPoint neighbour = null;
+                    // Right turn, straight on, left turn, back.
+                    for (turn = 3; turn < 7; turn++)
+                    {
+                        int col = grid.getColumn(at) + stepX[(heading + turn) % 4];
+                        int row = grid.getRow(at) + stepY[(heading + turn) % 4];
+                        if (col < 0 || col >= width || row < 0 || row >= height)
+                            continue;
+                        neighbour = grid.getPoints()[col, row];
+                        if (cycleNodes.Contains(neighbour) && cycle.Any(v =>
+                            (v.Value == at && v.Dependencies.Any(w => w.Value == neighbour.nodeID)) ||
+                            (v.Value == neighbour.nodeID && v.Dependencies.Any(w => w.Value == at))))
+                            break;
+                    }
+                    if (at == start && (heading + turn) % 4 == firstHeading)
+                        break;
+                    if (firstHeading < 0)
+                        firstHeading = (heading + turn) % 4;
+                    boundary.Add(grid.getGridPoint(at));
+                    heading = (heading + turn) % 4;
+                    at = neighbour.nodeID;
                 }
 
                 //This calms all appropriate points bounded by the min
@@ -255,7 +293,7 @@ public class Player : MonoBehaviour
                                 }
                             }
                         }
-                        else if(IsPointInPolygon4(cycleNodes, currPoint))
+                        else if(IsPointInPolygon4(boundary, currPoint))
                         {
                             if (!currPoint.Calm)
                             {
@@ -297,6 +335,12 @@ public class Player : MonoBehaviour
 		
 		if (left || right || up || down)
 		    moveDetected = true;
+		// Mid-step, the arrow opposite to curFacing turns the player back; the arrow that counts is
+		// the one the steps below take: right, then left, up, down.
+		Facing held = right ? Facing.RIGHT : left ? Facing.LEFT : up ? Facing.UP : Facing.DOWN;
+		bool turnsBack = (curFacing == Facing.LEFT && held == Facing.RIGHT ||
+		    curFacing == Facing.RIGHT && held == Facing.LEFT || curFacing == Facing.UP && held == Facing.DOWN ||
+		    curFacing == Facing.DOWN && held == Facing.UP);
 		
 		//If player is ready to receive new direction input
 		if (reachedGridPoint)
@@ -388,11 +432,14 @@ public class Player : MonoBehaviour
 			        fromPoint = toPoint;			   
 			    }
 			}
+			// prevFacing keeps the facing of the step until the next one, so a turn back mid-step
+			// shows as prevFacing != curFacing.
+			prevFacing = curFacing;
 		}
 		/*
 		 * If player keeps moving in the same direction, advance towards the next grid point.
 		 */
-		else if (prevFacing == curFacing && moveDetected != false)
+		else if (prevFacing == curFacing && moveDetected != false && !turnsBack)
 		{
 		    reachedGridPoint = false;
 			distToGridPoint -= speed * Time.deltaTime;
@@ -502,10 +549,12 @@ public class Player : MonoBehaviour
                 {
                     reachedGridPoint = true;
                     distToGridPoint = 0f;
+                    // Back at the last point, so that is where the player stands.
+                    nextGridPointX = lastGridPointX;
+                    nextGridPointY = lastGridPointY;
                 }
             }
 		}
-		prevFacing = curFacing;
 		
 		//Interpolate the position between the last and the next grid point
 		gridPoints = grid.getPoints();

@@ -82,6 +82,7 @@ public class DrawingTests
 		Engine.Frame();
 		GL.Shape line = Assert.Single(mouseLines());
 		Assert.Equal(Color.white, line.colour);
+		Assert.Same(camera.GetComponent<ExampleClass>().mat, line.material);
 		Assert.Equal(new[] { new Vector3(0.25f, 0.25f, 0), new Vector3(0.75f, 0.75f, 0) }, line.vertices);
 		Assert.Equal(new[] { "Start: (0.25, 0.25, 0.00)", "End: (600.00, 450.00, 0.00)" }, GUI.labels);
 

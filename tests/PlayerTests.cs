@@ -88,4 +88,39 @@ public class PlayerTests
 		Assert.Equal(72, Calm());
 		Assert.True(points[10, 2].Calm && points[11, 2].Calm);
 	}
+
+	[Fact]
+	public void TheOppositeArrowMidStepTurnsThePlayerBackToTheLastPoint()
+	{
+		Input.keys.Add("up");
+		for (int i = 0; i < 60; i++) Engine.Frame();
+		Input.keys.Clear();
+		Input.keys.Add("down");
+		for (int i = 0; i < 70; i++) Engine.Frame();
+		Assert.Equal((Facing.DOWN, 10, 0, 10, 0), (player.getFacing(), player.getLastGridPointX(), player.getLastGridPointY(), player.getNextGridPointX(), player.getNextGridPointY()));
+		Vector2 at = points[10, 0].Position;
+		Vector3 seen = GameObject.Find("Main Camera").GetComponent<Camera>().ViewportToWorldPoint(new Vector3(at.x / 800, at.y / 600, 0));
+		Assert.Equal((seen.x, seen.y), (player.transform.position.x, player.transform.position.y));
+	}
+
+	// Every edge here is walked both ways, so the component encloses nothing.
+	[Fact]
+	public void AComponentOfStepsWalkedThereAndBackCalmsOnlyItsOwnPoints()
+	{
+		Walk(2, "up");
+		Walk(4, "right");
+		Walk(1, "up");
+		Walk(3, "down");
+		Walk(2, "up");
+		Walk(3, "left");
+		for (int x = 0; x < 21; x++)
+		{
+			for (int y = 0; y < 16; y++)
+			{
+				bool border = x == 0 || y == 0 || x == 20 || y == 15;
+				bool walkedBack = (y == 2 && x >= 11 && x <= 14) || (x == 14 && y <= 3);
+				Assert.Equal(border || walkedBack, points[x, y].Calm);
+			}
+		}
+	}
 }

@@ -54,11 +54,14 @@ namespace UnityEngine
 		public class Shape
 		{
 			public int mode;
+			public Material material;
 			public Color colour;
 			public Vector3[] vertices;
 		}
 
 		public static readonly List<Shape> drawn = new List<Shape>();
+		// The material whose pass was set last.
+		internal static Material material;
 		static int mode;
 		static Color colour;
 		static readonly List<Vector3> pending = new List<Vector3>();
@@ -79,7 +82,7 @@ namespace UnityEngine
 			pending.Add(vertex);
 			if (pending.Count == (mode == LINES ? 2 : 4))
 			{
-				drawn.Add(new Shape { mode = mode, colour = colour, vertices = pending.ToArray() });
+				drawn.Add(new Shape { mode = mode, material = material, colour = colour, vertices = pending.ToArray() });
 				pending.Clear();
 			}
 		}
@@ -119,9 +122,11 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		public static int frameCount;
 
-		// Empties the scene and forgets the input, the time and what was drawn.
+		// Empties the scene, destroying its components as loading another scene would, and forgets the
+		// input, the time and what was drawn.
 		public static void Clear()
 		{
+			Send("OnDestroy", false);
 			objects.Clear();
 			frameCount = 0;
 			Time.time = 0;

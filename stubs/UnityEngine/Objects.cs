@@ -15,6 +15,9 @@ namespace UnityEngine
 		{
 			return !ReferenceEquals(obj, null);
 		}
+
+		// Nothing is rendered, so there is nothing to free.
+		public static void DestroyImmediate(Object obj) { }
 	}
 
 	public class Component : Object
@@ -103,6 +106,7 @@ namespace UnityEngine
 
 		public bool SetPass(int pass)
 		{
+			GL.material = this;
 			return true;
 		}
 	}
