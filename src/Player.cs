@@ -237,13 +237,14 @@ public class Player : MonoBehaviour
                 int firstHeading = -1;
                 while (true)
                 {
-                    int turn;
+                    int next = heading;
                     GridPoint neighbour = null;
                     // Right turn, straight on, left turn, back.
-                    for (turn = 3; turn < 7; turn++)
+                    for (int turn = 3; turn < 7; turn++)
                     {
-                        int col = grid.getColumn(at) + stepX[(heading + turn) % 4];
-                        int row = grid.getRow(at) + stepY[(heading + turn) % 4];
+                        next = (heading + turn) % 4;
+                        int col = grid.getColumn(at) + stepX[next];
+                        int row = grid.getRow(at) + stepY[next];
                         if (col < 0 || col >= width || row < 0 || row >= height)
                             continue;
                         neighbour = grid.getPoints()[col, row];
@@ -252,12 +253,12 @@ public class Player : MonoBehaviour
                             (v.Value == neighbour.nodeID && v.Dependencies.Any(w => w.Value == at))))
                             break;
                     }
-                    if (at == start && (heading + turn) % 4 == firstHeading)
+                    if (at == start && next == firstHeading)
                         break;
                     if (firstHeading < 0)
-                        firstHeading = (heading + turn) % 4;
+                        firstHeading = next;
                     boundary.Add(grid.getGridPoint(at));
-                    heading = (heading + turn) % 4;
+                    heading = next;
                     at = neighbour.nodeID;
                 }
 
