@@ -68,9 +68,9 @@ public class GridDrawer : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only x and y of each corner are used. Corners must go around the quad in order.
+	/// Corners must go around the quad in order.
 	/// </summary>
-	void DrawQuad(Vector2 p1, Vector2 p2, Vector3 p3, Vector4 p4, Color colour){
+	void DrawQuad(Vector2 p1, Vector2 p2, Vector2 p3, Vector2 p4, Color colour){
 		if (lineMaterial==null) return;
 		GL.Begin (GL.QUADS);
 		GL.Color(colour);

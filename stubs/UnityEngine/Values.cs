@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static bool operator ==(Vector2 a, Vector2 b) { return a.x == b.x && a.y == b.y; }
 		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public static implicit operator Vector4(Vector2 v) { return new Vector4(v.x, v.y); }
 	}
 
 	public struct Vector3
@@ -73,18 +72,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-		}
-	}
-
-	public struct Vector4
-	{
-		public float x;
-		public float y;
-
-		public Vector4(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
 		}
 	}
 
