@@ -8,7 +8,7 @@ public class LineDrawer : MonoBehaviour
 	protected Object[] points;
 	void Awake(){
 		overlayDrawers = new List<ILineCreator>();
-		cam = this.GetComponent<Camera>().camera;
+		cam = this.GetComponent<Camera>();
 	}
 	public void addOverlayLineDrawer(ILineCreator drawer){
 		overlayDrawers.Add(drawer);

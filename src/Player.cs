@@ -77,7 +77,7 @@ public class Player : MonoBehaviour
 		fromPoint = grid.getPoints()[lastGridPointX, lastGridPointY];
 		toPoint = grid.getPoints()[nextGridPointX, nextGridPointY];
 		
-		cam = GameObject.Find("Main Camera").GetComponent<Camera>().camera;
+		cam = GameObject.Find("Main Camera").GetComponent<Camera>();
 	}
 
 	/// <summary>

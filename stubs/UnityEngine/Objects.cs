@@ -26,9 +26,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return gameObject.transform; } }
 
-		// The Camera on the same object, or null.
-		public Camera camera { get { return GetComponent<Camera>(); } }
-
 		public T GetComponent<T>() where T : Component
 		{
 			return gameObject.GetComponent<T>();
