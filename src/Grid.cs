@@ -15,7 +15,7 @@ public class Grid : MonoBehaviour {
 		size = new Rect(0, 0, Screen.width, Screen.height);
 		// Sized so columns times rows is close to maxGridPoints. The division is integer and runs
 		// before Sqrt, so zero throws. 800x600 with 300 points: 480000/300 = 1600, spacing 40.
-		float spc = Mathf.Sqrt((float)(Screen.width * Screen.height / maxGridPoints));
+		float spc = Mathf.Sqrt(Screen.width * Screen.height / maxGridPoints);
 		spacing = new Vector2(spc, spc);
 		// Construct the grid
 		List<GridSpring> tempSprings = new List<GridSpring>();
