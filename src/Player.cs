@@ -135,7 +135,7 @@ public class Player : MonoBehaviour
     /*
      * Ray-casting test for whether a point lies inside the polygon formed by the cycle nodes
      */
-    static bool IsPointInPolygon4(List<GridPoint> cycleNodes, GridPoint testPoint)
+    static bool IsPointInPolygon(List<GridPoint> cycleNodes, GridPoint testPoint)
     {
 	    // Even-odd rule: each edge crossed by a ray going left from testPoint flips the result, so
 	    // the answer relies on cycleNodes running in order around the loop.
@@ -222,7 +222,7 @@ public class Player : MonoBehaviour
                     cycleNodes.Add(currPoint);
                 }
 
-                // IsPointInPolygon4 needs the points in order around the loop, and the stack-pop
+                // IsPointInPolygon needs the points in order around the loop, and the stack-pop
                 // order is that only for one simple loop, not for loops that share points. So the
                 // component's outer edge is walked: from its lowest, leftmost point, at each point
                 // the rightmost turn that an edge of the component allows, until the first step
@@ -294,7 +294,7 @@ public class Player : MonoBehaviour
                                 }
                             }
                         }
-                        else if(IsPointInPolygon4(boundary, currPoint))
+                        else if(IsPointInPolygon(boundary, currPoint))
                         {
                             if (!currPoint.Calm)
                             {
@@ -565,7 +565,7 @@ public class Player : MonoBehaviour
         Vector2 tmp = Vector2.Lerp(gridPoints[lastGridPointX, lastGridPointY].Position,gridPoints[nextGridPointX,nextGridPointY].Position,1-distToGridPoint/gridCellLength);
         // Dividing by the screen size turns Position into viewport coordinates, so Position is in
         // screen pixels; e.g. x = 480 on a 960-wide screen gives 0.5.
-        Vector3 point = new Vector3(tmp.x/UnityEngine.Screen.width, tmp.y/UnityEngine.Screen.height, 0);
+        Vector3 point = new Vector3(tmp.x/Screen.width, tmp.y/Screen.height, 0);
         Vector3 myLoc = cam.ViewportToWorldPoint(point);
         transform.position = new Vector3(myLoc.x, myLoc.y, zPos);
 
