@@ -23,7 +23,7 @@ public class Grid : MonoBehaviour {
 		int columns = (int)(size.width/spacing.x) + 1;
 		int rows = (int)(size.height/spacing.y) + 1;
 		points = new GridPoint[columns, rows];
-		GridPoint[,] tempPoints = new GridPoint[columns,rows];
+		GridPoint[,] restPoints = new GridPoint[columns,rows];
 		int x = 0;
 		int y = 0;
 		for (float row = size.yMin; row <= size.yMax; row += spacing.y) {
@@ -32,7 +32,7 @@ public class Grid : MonoBehaviour {
 				points[x,y] = new GridPoint(x+y*columns, new Vector2(column, row), 1f, false);
 				// A second point at the same spot, used only as a spring end that ties each point
 				// back to its rest position.
-				tempPoints[x,y] = new GridPoint(x+y*columns, new Vector2(column, row), 0f, false);
+				restPoints[x,y] = new GridPoint(x+y*columns, new Vector2(column, row), 0f, false);
 				
 				// Border points are calm, and the force methods skip them.
 				if(x == 0 || x == columns-1 || y == 0 || y == rows-1){
@@ -49,9 +49,9 @@ public class Grid : MonoBehaviour {
 				if (x == 0 || y == 0 || x == columns-1 || y == rows-1){
 					// Border points and every third interior point get an anchor spring, much
 					// stiffer at the border (0.1) than inside (0.002).
-					tempSprings.Add(new GridSpring(x, y, tempPoints[x,y], points[x,y], 0.1f, 0.1f));
+					tempSprings.Add(new GridSpring(x, y, restPoints[x,y], points[x,y], 0.1f, 0.1f));
 				}else if(x%3 == 0 && y%3 == 0){
-					tempSprings.Add(new GridSpring(x, y, tempPoints[x,y], points[x,y], 0.002f, 0.02f));
+					tempSprings.Add(new GridSpring(x, y, restPoints[x,y], points[x,y], 0.002f, 0.02f));
 				}
 				// Linking only to the left and lower neighbours creates each edge spring once.
 				if (x > 0) tempSprings.Add(new GridSpring(x, y, points[x-1,y], points[x,y], 0.28f, 0.06f));
